@@ -27,7 +27,7 @@ namespace CYDAVIK.FacadeService.SpruceMVC.V1.Core
         }
         
 
-        private void OnPreViewInjectReference(IUnityMvcRequest unityMvcRequest, IView view,
+        private void OnPostViewInjectReference(IUnityMvcRequest unityMvcRequest, IView view,
             MemberToReferenceMap referenceMap)
         {
             var viewTransform = _unityViewInjector.GetTransformAtInjectPath(unityMvcRequest, referenceMap.InjectReference,view);
@@ -112,7 +112,7 @@ namespace CYDAVIK.FacadeService.SpruceMVC.V1.Core
         {
             foreach (var mapping in injectReferences)
             {
-                OnPreViewInjectReference(unitySpruceRequest,view,mapping);
+                OnPostViewInjectReference(unitySpruceRequest,view,mapping);
             }
         }
         
